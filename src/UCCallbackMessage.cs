@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UCCallbackMessage : MonoBehaviour {
+    public UCCallbackMessage() {
+
+	}
+}

@@ -1,0 +1,5 @@
+public class UCConstants {
+    public UCConstants() {
+
+	}
+}
