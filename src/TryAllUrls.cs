@@ -70,3 +70,6 @@ public class TryAllUrls
         }
     }
 }
+
+public delegate void OneSuccessedHandler(WWW www);
+public delegate void AllFailedHandler(List<WWW> failed);

@@ -1,0 +1,5 @@
+public class DisplayObjectPlayer
+{
+	public int mLogicPositionX;
+	public int mLogicPositionY;
+}

@@ -1,0 +1,8 @@
+namespace InterSource
+{
+	public class Msgparam
+	{
+		public int msgType;
+		public object param;
+	}
+}

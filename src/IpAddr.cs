@@ -1,0 +1,14 @@
+public class IpAddr
+{
+	public string Ip;
+
+	public IpAddr(string ip)
+	{
+		Ip = ip;
+	}
+
+	public override string ToString()
+	{
+		return Ip;
+	}
+}

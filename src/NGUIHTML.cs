@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class NGUIHTML : MonoBehaviour
+{
+	public string html;
+}

@@ -1,0 +1,4 @@
+public class config
+{
+	public static bool SongShen = false;
+}

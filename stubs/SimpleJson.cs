@@ -1,0 +1,13 @@
+// Stand-in for the game's JSON library (SimpleJson): hands on to System.Text.Json.Nodes.
+using System.Text.Json.Nodes;
+
+namespace SimpleJson
+{
+	public static class JsonMapper
+	{
+		public static JsonNode ToObject(string json)
+		{
+			return JsonNode.Parse(json);
+		}
+	}
+}
