@@ -76,9 +76,12 @@ public class WindowTests
 		Assert.Equal("[url=8]除妖[/url]", XmlDataParse.mInstance.mLeftTaskLabel.text);
 		Click(window, "Close");
 		Assert.True(window == null);
-		Assert.Equal("每日玩法 2", OpenTasks().mNameLabel.text);
+		window = OpenTasks();
+		Assert.Equal("每日玩法 2", window.mNameLabel.text);
+		LoginTests.Run(() => AddTasks(2, 1, "done"));
+		Assert.Equal("done", window.desciptLabel.text);
 		LoginTests.Run(() => AddTasks(3, 1));
-		Assert.Equal(3, Names(Open<TaskController>()).Count);
+		Assert.Equal(3, Names(window).Count);
 	}
 
 	[Theory]
