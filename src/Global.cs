@@ -25,6 +25,6 @@ public class Global
 
 	public static void OpenCloseSound()
 	{
-		Debug.Log("[sound] open/close");
+		AudioSource.PlayClipAtPoint(Resources.Load("Sound/openclose") as AudioClip, Vector3.zero);
 	}
 }

@@ -30,7 +30,11 @@ namespace UnityEngine
 		{
 			string folder = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
 			string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
-			return file == null ? null : new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
+			if (file == null)
+			{
+				return null;
+			}
+			return file.EndsWith(".wav") ? new AudioClip { name = Path.GetFileName(path) } : new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
 		}
 	}
 

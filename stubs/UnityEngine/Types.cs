@@ -17,6 +17,7 @@ namespace UnityEngine
 
 	public struct Vector3
 	{
+		public static readonly Vector3 zero = new Vector3(0, 0, 0);
 		public static readonly Vector3 one = new Vector3(1, 1, 1);
 		public float x, y, z;
 
@@ -92,6 +93,19 @@ namespace UnityEngine
 
 	public class Shader : Object
 	{
+	}
+
+	public class AudioClip : Object
+	{
+	}
+
+	public class AudioSource : Behaviour
+	{
+		// there is no speaker: the clip is printed
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+		{
+			Debug.Log("[sound] " + clip.name);
+		}
 	}
 
 	public class Texture : Object
