@@ -24,14 +24,18 @@ public class iTween : MonoBehaviour
 
 	public static void MoveTo(GameObject target, Hashtable args)
 	{
-		iTween tween = target.AddComponent<iTween>();
-		tween.StartCoroutine(tween.Tween(args, "position"));
+		Begin(target, args, "position");
 	}
 
 	public static void ScaleTo(GameObject target, Hashtable args)
 	{
+		Begin(target, args, "scale");
+	}
+
+	static void Begin(GameObject target, Hashtable args, string key)
+	{
 		iTween tween = target.AddComponent<iTween>();
-		tween.StartCoroutine(tween.Tween(args, "scale"));
+		tween.StartCoroutine(tween.Tween(args, key));
 	}
 
 	IEnumerator Tween(Hashtable args, string key)
