@@ -359,6 +359,6 @@ public class Recieve : MonoBehaviour
             return null;
         }
 
-        return string.Format("http://{0}/xiaomi/client.php", allIps[index]);
+        return string.Format("https://{0}/xiaomi/client.php", allIps[index]);
     }
 }

@@ -1,7 +1,11 @@
-// Stand-in for the Xiaomi login/pay web server (http://ADDRESS/xiaomi/client.php: CHECK_UID, GET_CPID) that also serves the update XML; listens on a loopback address, its accounts are in stubs/world.json.
+// Stand-in for the Xiaomi login/pay web server (https://ADDRESS/xiaomi/client.php: CHECK_UID, GET_CPID) that also serves the update XML; listens on a 127.0.0.1 address with a self-signed certificate, its accounts are in stubs/world.json.
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -12,16 +16,26 @@ public class LoginServer : IDisposable
 	public static JsonNode World = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "stubs", "world.json")));
 	public static string UpdateXml = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "stubs", "update.xml"));
 	public static string Address;
+	public static X509Certificate2 Certificate = CreateCertificate();
 	static int sOrder;
-	HttpListener mListener = new HttpListener();
+	TcpListener mListener;
 	string mAddress;
 
 	public LoginServer(string address)
 	{
 		Address = mAddress = address;
-		mListener.Prefixes.Add("http://" + address + "/");
+		mListener = new TcpListener(IPEndPoint.Parse(address));
 		mListener.Start();
 		new Thread(Serve) { IsBackground = true }.Start();
+	}
+
+	static X509Certificate2 CreateCertificate()
+	{
+		CertificateRequest request = new CertificateRequest("CN=127.0.0.1", ECDsa.Create(), HashAlgorithmName.SHA256);
+		SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+		names.AddIpAddress(IPAddress.Loopback);
+		request.CertificateExtensions.Add(names.Build());
+		return request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
 	}
 
 	void Serve()
@@ -30,7 +44,19 @@ public class LoginServer : IDisposable
 		{
 			while (true)
 			{
-				Answer(mListener.GetContext());
+				using (TcpClient client = mListener.AcceptTcpClient())
+				using (SslStream stream = new SslStream(client.GetStream()))
+				{
+					try
+					{
+						stream.AuthenticateAsServer(Certificate);
+						Answer(stream);
+					}
+					catch (Exception)
+					{
+						// not TLS, or the client went away
+					}
+				}
 			}
 		}
 		catch (Exception)
@@ -39,10 +65,22 @@ public class LoginServer : IDisposable
 		}
 	}
 
-	void Answer(HttpListenerContext context)
+	void Answer(SslStream stream)
 	{
-		var form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
-		string path = context.Request.Url.AbsolutePath, operation = form["operation"], body = null;
+		StreamReader reader = new StreamReader(stream);
+		string path = reader.ReadLine().Split(' ')[1];
+		int length = 0;
+		for (string line = reader.ReadLine(); !string.IsNullOrEmpty(line); line = reader.ReadLine())
+		{
+			if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+			{
+				length = int.Parse(line.Substring(15));
+			}
+		}
+		char[] content = new char[length];
+		reader.ReadBlock(content, 0, length);
+		var form = HttpUtility.ParseQueryString(new string(content));
+		string operation = form["operation"], body = null;
 		Console.WriteLine("[login server " + mAddress + "] " + path + " " + operation);
 		if (path == "/xiaomi/update.xml")
 		{
@@ -58,13 +96,12 @@ public class LoginServer : IDisposable
 			body = "{\"cpid\":\"xm" + DateTime.Now.ToString("yyyyMMddHHmmss") + Interlocked.Increment(ref sOrder) + "\"}";
 		}
 		byte[] bytes = Encoding.UTF8.GetBytes(body ?? "not found");
-		context.Response.StatusCode = body == null ? 404 : 200;
-		context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-		context.Response.Close();
+		stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + (body == null ? "404 Not Found" : "200 OK") + "\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n"));
+		stream.Write(bytes);
 	}
 
 	public void Dispose()
 	{
-		mListener.Close();
+		mListener.Stop();
 	}
 }

@@ -175,12 +175,12 @@ public class LoginTests
 	public void TryAllUrlsGivesTheFirstAnswerOrEveryFailure()
 	{
 		Recieve recieve = Fresh();
-		string refused = "http://" + Ips[1].Ip + "/xiaomi/update.xml";
+		string refused = "https://" + Ips[1].Ip + "/xiaomi/update.xml";
 		WWW answer = null;
 		List<WWW> failed = null;
 		using (new LoginServer(Ips[0].Ip))
 		{
-			Run(() => new TryAllUrls(recieve, new[] { refused, "http://" + Ips[0].Ip + "/xiaomi/update.xml" }, null, www => answer = www, all => failed = all).Connect());
+			Run(() => new TryAllUrls(recieve, new[] { refused, "https://" + Ips[0].Ip + "/xiaomi/update.xml" }, null, www => answer = www, all => failed = all).Connect());
 			Assert.Contains("<version>1.0.1</version>", answer.text);
 			Assert.Null(failed);
 			WWWForm form = new WWWForm();

@@ -14,7 +14,7 @@ namespace com.brivania.library
 		// the update XML on the login server stand-in
 		public static string A_GetUpdateUrl()
 		{
-			return "http://" + LoginServer.Address + "/xiaomi/update.xml";
+			return "https://" + LoginServer.Address + "/xiaomi/update.xml";
 		}
 
 		public static void A_CheckUpdate(string version, string url, string description)

@@ -1,9 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine): files (Resources, PlayerPrefs) and the web (WWW, real HTTP, done when constructed).
+// Stand-in for the Unity engine (UnityEngine): files (Resources, PlayerPrefs) and the web (WWW, real HTTP, done when constructed; the device trusts the login server stand-in's certificate).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Net.Security;
 using System.Text;
 
 namespace UnityEngine
@@ -94,7 +95,7 @@ namespace UnityEngine
 		{
 			try
 			{
-				using (HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(10) })
+				using (HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, ServerCertificateCustomValidationCallback = (message, certificate, chain, errors) => errors == SslPolicyErrors.None || errors == SslPolicyErrors.RemoteCertificateChainErrors && certificate.GetCertHashString() == LoginServer.Certificate.GetCertHashString() }) { Timeout = TimeSpan.FromSeconds(10) })
 				{
 					HttpRequestMessage request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
 					if (form != null)
