@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using SimpleJson;
+using LitJson;
 using UnityEngine;
 
 public class Recieve : MonoBehaviour
@@ -73,7 +73,7 @@ public class Recieve : MonoBehaviour
                 bool isSessionOK = false;
                 try
                 {
-                    string valid = (string)SimpleJson.JsonMapper.ToObject(getSDKData.text.Trim())["valid"];
+                    string valid = (string)JsonMapper.ToObject(getSDKData.text.Trim())["valid"];
                     bool isValid = valid == "true" ? true : false;
 
                     if (isValid)
@@ -144,7 +144,7 @@ public class Recieve : MonoBehaviour
             bool isServerOk = false;
             try
             {
-                string valid = (string)SimpleJson.JsonMapper.ToObject(getSDKData.text.Trim())["valid"];
+                string valid = (string)JsonMapper.ToObject(getSDKData.text.Trim())["valid"];
                 bool isValid = valid == "true" ? true : false;
 
                 if (isValid)
@@ -272,7 +272,7 @@ public class Recieve : MonoBehaviour
             bool isServerOk = false;
             try
             {
-                string cpid = (string)SimpleJson.JsonMapper.ToObject(getSDKData.text.Trim())["cpid"];
+                string cpid = (string)JsonMapper.ToObject(getSDKData.text.Trim())["cpid"];
                 SDKApi.U3D_SendToAndroid("A_ChargeCoin", cpid, zoneId, this.uid, username, coinNum);
                 isServerOk = true;
             }

@@ -3,7 +3,6 @@ using System.Collections;
 
 using System.Collections.Generic;
 using System.Xml.Linq;
-using SimpleJson;
 
 public sealed class SDKApi
 {

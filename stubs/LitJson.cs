@@ -1,7 +1,7 @@
-// Stand-in for the game's JSON library (SimpleJson): hands on to System.Text.Json.Nodes.
+// Stand-in for the game's JSON library (LitJson): hands on to System.Text.Json.Nodes.
 using System.Text.Json.Nodes;
 
-namespace SimpleJson
+namespace LitJson
 {
 	public static class JsonMapper
 	{
