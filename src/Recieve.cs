@@ -74,7 +74,7 @@ public class Recieve : MonoBehaviour
                 try
                 {
                     string valid = (string)JsonMapper.ToObject(getSDKData.text.Trim())["valid"];
-                    bool isValid = valid == "true" ? true : false;
+                    bool isValid = valid == "true";
 
                     if (isValid)
                     {
@@ -145,7 +145,7 @@ public class Recieve : MonoBehaviour
             try
             {
                 string valid = (string)JsonMapper.ToObject(getSDKData.text.Trim())["valid"];
-                bool isValid = valid == "true" ? true : false;
+                bool isValid = valid == "true";
 
                 if (isValid)
                 {

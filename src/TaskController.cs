@@ -105,7 +105,7 @@ public class TaskController : MonoBehaviour {
 		TaskLabelData labelData = _xmlDataParse.mLeftTaskLabel.transform.parent.GetComponent<TaskLabelData>();
 		foreach(TaskData tTaskData in _xmlDataParse.mTaskMap.Values)
 		{
-			GameObject tNameInstance = UnityEngine.Object.Instantiate(mNameTask) as GameObject;
+			GameObject tNameInstance = UnityEngine.Object.Instantiate(mNameTask);
 			UIDragScrollView drag=tNameInstance.GetComponent<UIDragScrollView>();
 			if(drag!=null)
 			{
@@ -249,7 +249,7 @@ public class TaskController : MonoBehaviour {
 		float.TryParse(attrs["x"].Value, out x);
 		float.TryParse(attrs["y"].Value, out y);
 		
-		RewardItem rewardItem = GameObject.Instantiate(mRewardPrefab) as RewardItem;
+		RewardItem rewardItem = GameObject.Instantiate(mRewardPrefab);
 		rewardItem.transform.parent = descList.transform;
 		rewardItem.transform.localScale = Vector3.one;
 		rewardItem.transform.localPosition = new Vector3(x, y, 0);

@@ -232,7 +232,7 @@ public class Zhuanshengshizhe : MonoBehaviour {
 			return;
 		}
 
-		DisplayObjectPlayer _npc = (DisplayMap.mLayerMid.find_object((uint)_xmlDataParse.mCurNpcID) as DisplayObjectPlayer);
+		DisplayObjectPlayer _npc = DisplayMap.mLayerMid.find_object((uint)_xmlDataParse.mCurNpcID);
 
 		if (_npc != null)
 		{
