@@ -67,16 +67,13 @@ public class TaskController : MonoBehaviour {
 	{
 		mTaskList.SetActive(false);
 		mTaskSelected.SetActive(false);
-		mTaskList.SetActive(false);
 		mGetTaskButton.SetActive(false);
 		mLine.SetActive (false);
-		mGetTaskButton.SetActive (false);
 		mUIPanel.gameObject.SetActive(false);
 	}
 	
 	private void ShowPanel()
 	{
-		mTaskList.SetActive (true);
 		mTaskList.SetActive (true);
 		mLine.SetActive (true);
 		mNoTaskTips.SetActive(false);
@@ -113,7 +110,7 @@ public class TaskController : MonoBehaviour {
 			}
 			tNameInstance.transform.parent = mTaskList.transform;
 			tNameInstance.transform.localPosition = new Vector3(0,130-67*tNameCount,-2);
-			tNameInstance.transform.localScale = new Vector3(1,1,1);
+			tNameInstance.transform.localScale = Vector3.one;
 			Task tName = tNameInstance.GetComponent<Task>();
 			if(tName!=null)
 			{

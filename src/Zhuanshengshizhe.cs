@@ -182,7 +182,6 @@ public class Zhuanshengshizhe : MonoBehaviour {
 								Material tex = new Material (IconShader);
 								tex.mainTexture = _texture;
 								itemTextures [key].material = tex;
-								_texture = null;
 								return;
 							}
 						}
@@ -265,7 +264,7 @@ public class Zhuanshengshizhe : MonoBehaviour {
 
 		int.TryParse(needMoney, out wan);
 
-		yi = wan / 10000000 / 10;
+		yi = wan / 100000000;
 		wan = wan % 100000000 / 10000;
 		string moneyStr = string.Empty;
 
