@@ -97,17 +97,17 @@ public sealed class SDKApi
 
     public static T U3D_GetFromLibrary<T>(string method, params object[] args)
     {
-        using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass(SUPPORT_CLASS))
+        using (AndroidJavaClass cls_SupportClass = new AndroidJavaClass(SUPPORT_CLASS))
         {
-            return cls_UnityPlayer.CallStatic<T>(method, args);
+            return cls_SupportClass.CallStatic<T>(method, args);
         }
     }
 
     public static void U3D_SendToLibrary(string method, params object[] args)
     {
-        using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass(SUPPORT_CLASS))
+        using (AndroidJavaClass cls_SupportClass = new AndroidJavaClass(SUPPORT_CLASS))
         {
-            cls_UnityPlayer.CallStatic(method, args);
+            cls_SupportClass.CallStatic(method, args);
         }
     }
 

@@ -357,11 +357,11 @@ public class TaskController : MonoBehaviour {
 		tMsg.msgType = (int)MSGTYPE.MSGTYPE_TASK_WINDOW;
 		Global.mUIReceive.SendMessage("uiToui",tMsg);
 
-		NGUILinkText _goscs = sender.GetComponent<NGUILinkText>();
+		NGUILinkText _link = sender.GetComponent<NGUILinkText>();
 
-		if(_goscs != null)
+		if(_link != null)
 		{
-			_xmlDataParse.GotoTheTarget(_goscs.linkText);
+			_xmlDataParse.GotoTheTarget(_link.linkText);
 
 		}
 	}

@@ -121,7 +121,7 @@ public class Zhuanshengshizhe : MonoBehaviour {
 				endindex = message.IndexOf("</loccal save>");
 				helpcontent = message.Substring(startindex + 13, endindex - startindex - 13);
 
-				helpcontent = TipStringHander(helpcontent);
+				helpcontent = TipStringHandler(helpcontent);
 
 			}
 			else
@@ -133,7 +133,7 @@ public class Zhuanshengshizhe : MonoBehaviour {
 		}
 	}
 
-	private string TipStringHander(string desp)
+	private string TipStringHandler(string desp)
 	{
 		if (!string.IsNullOrEmpty(desp))
 		{

@@ -24,17 +24,17 @@ public class zhuanshengsucess : MonoBehaviour
 	IEnumerator DelayDestroy()
 	{
 		yield return new WaitForSeconds(mDestroyTime);
-		StartCoroutine(ScaleHander());
+		StartCoroutine(FadeOutParticles());
 	}
 	
-	IEnumerator ScaleHander()
+	IEnumerator FadeOutParticles()
 	{
-		bool handering = true;
+		bool fading = true;
 
 		float offset = 0.05f;
-		while (handering)	
+		while (fading)	
 		{
-			handering = false;
+			fading = false;
 			for (int i = 0; i < mParticle.Count; i++)
 			{
 				if (mParticle[i].GetComponent<Renderer>().material.GetColor("_TintColor").a > 0)
@@ -43,7 +43,7 @@ public class zhuanshengsucess : MonoBehaviour
 					mParticle[i].GetComponent<Renderer>().material.SetColor("_TintColor", _color);
 					if (mParticle[i].GetComponent<Renderer>().material.GetColor("_TintColor").a > 0)
 					{
-						handering = true;
+						fading = true;
 					}
 				}
 			}
