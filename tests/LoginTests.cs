@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// J1 to J7: login, session, charge, account, update, device bridge, TryAllUrls
+// Login, session, charge, account, update, device bridge, TryAllUrls
 public class LoginTests
 {
 	public static readonly IpAddr[] Ips = Initializer.GetInstance().GetAllIps();

@@ -4,7 +4,7 @@ using InterSource;
 using UnityEngine;
 using Xunit;
 
-// J8 to J10: the task window, the rebirth dialog and the rebirth effect
+// The task window, the rebirth dialog and the rebirth effect
 public class WindowTests
 {
 	static T Open<T>() where T : Component
